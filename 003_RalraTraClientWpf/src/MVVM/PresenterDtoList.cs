@@ -66,6 +66,21 @@ namespace RalraTra.ClientWpf.MVVM
 
         }
 
+        void UpdateFunc(CommandInformation ci)
+        {
+            if (Current == null) return;
+            RestSvc.Update(Current);
+        }
+
+        void DeleteFunc(CommandInformation ci)
+        {
+            // Removing the item moves the view's selection, so Current is taken first.
+            var t = Current;
+            if (t == null) return;
+            Source.Remove(t);
+            RestSvc.Delete(t);
+        }
+
 
 
         #region  Read data from source

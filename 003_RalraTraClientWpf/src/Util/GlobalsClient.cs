@@ -35,14 +35,17 @@ namespace RalraTra.ClientWpf.Util
         void GlobalsBasicOnPropertyChanged(object sender, PropertyChangedEventArgs propertyChangedEventArgs)
         {
             var name = propertyChangedEventArgs.PropertyName;
-            // Only product name, company name and version feed the banner text, so only these
-            // re-raise SessionText.
+            // Product name, company name, version and environment feed the banner text, so only
+            // these re-raise SessionText; the environment also sets SessionColor.
             if ((name == DotNetUtil.GetMemberName(() => GlobalsBasic.Instance.ProductName)) ||
                 (name == DotNetUtil.GetMemberName(() => GlobalsBasic.Instance.CompanyName)) ||
-                (name == DotNetUtil.GetMemberName(() => GlobalsBasic.Instance.AppVersion)))
+                (name == DotNetUtil.GetMemberName(() => GlobalsBasic.Instance.AppVersion)) ||
+                (name == DotNetUtil.GetMemberName(() => GlobalsBasic.Instance.IsDataProduction)))
             {
                 RaisePropertyChanged(() => SessionText);
             }
+            if (name == DotNetUtil.GetMemberName(() => GlobalsBasic.Instance.IsDataProduction))
+                RaisePropertyChanged(() => SessionColor);
         }
 
         public System.Windows.Media.Brush SessionColor
@@ -50,7 +53,7 @@ namespace RalraTra.ClientWpf.Util
             get
             {
                 // A new brush is built on every read; green marks the live environment, red the
-                // test one. No change notice is raised when IsDataProduction changes.
+                // test one.
                 if (GlobalsBasic.Instance.IsDataProduction) 
                     _sessionColor = new SolidColorBrush(System.Windows.Media.Colors.Green); 
                 else

@@ -19,10 +19,10 @@ namespace RalraTra.Basic.Component
 			if (message == string.Empty && !IsDesigntime(context, lcw))
 				return LicenseMo.CreateLicense("Ok"); // legger ikke mærke til den reelle key, kun validieret ok - let licens-check
 
-			// A null instance still reaches GetCompInfo here after message was set.
-			ComponentInfo compInfo = lcw.GetCompInfo();
+			// An instance that is not a LicenseableComp has no component info and no key.
+			ComponentInfo compInfo = lcw?.GetCompInfo();
 
-			string key = LicenseUtil.LicFileReadKey(compInfo);
+			string key = lcw == null ? string.Empty : LicenseUtil.LicFileReadKey(compInfo);
 
 			if (message == string.Empty && string.IsNullOrEmpty(key))
 				message = Res1.LicKeyNotFound;

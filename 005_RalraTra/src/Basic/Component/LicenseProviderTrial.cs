@@ -18,10 +18,10 @@ namespace RalraTra.Basic.Component
 			if (message == string.Empty && !IsDesigntime(context, lcw))
 				message = Res1.LicTrialRelease;
 
-			// Reached even when lcw is null, as in the Pro provider.
-			ComponentInfo compInfo = lcw.GetCompInfo();
+			// An instance that is not a LicenseableComp has no component info and no key.
+			ComponentInfo compInfo = lcw?.GetCompInfo();
 
-			string key = LicenseUtil.LicFileReadKey(compInfo);
+			string key = lcw == null ? string.Empty : LicenseUtil.LicFileReadKey(compInfo);
 
 			if (message == string.Empty && string.IsNullOrEmpty(key))
 				message = Res1.LicKeyNotFound;

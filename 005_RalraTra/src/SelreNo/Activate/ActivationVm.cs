@@ -194,11 +194,11 @@ namespace RalraTra.SelreNo.Activate
 			}
 		}
 		/// <summary>
-		/// Despite its name this deletes the local licence file.
+		/// Shows the full list of PC idents and copies it to the clipboard.
 		/// </summary>
 		private void ShowIdListFunc(CommandInformation ci)
 		{
-			DeleteLicOnUninstall();
+			XamlUtil.ShowMessageAndCopy(string.Join("\r\n", LicenseUtil.GetPcIdentList(_edition, full: true)), ProcesTitle);
 		}
 
 		private void ShowEnterSerial()
@@ -241,9 +241,7 @@ namespace RalraTra.SelreNo.Activate
 
 			var setupSvc = new SetupService();
 			setupSvc.SessionRest.UrlRoot = _urlRoot;
-			// TimeSpan.Seconds is only the seconds component, so e.g. 65 s also reads as 5 and is
-			// kept.
-			if (setupSvc.SessionRest.Client.Timeout.Seconds != 5)
+			if (setupSvc.SessionRest.Client.Timeout.TotalSeconds != 5)
 				setupSvc.SessionRest.Client.Timeout = new TimeSpan(0, 0, 5);
 
 			SetupRequestDto rqDto = new SetupRequestDto

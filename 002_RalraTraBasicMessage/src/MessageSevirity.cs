@@ -1,0 +1,9 @@
+namespace RalraTra.Basic.Message
+{
+    public enum MessageSevirity
+    {
+        Error,
+        Warning,
+        Info
+    }
+}

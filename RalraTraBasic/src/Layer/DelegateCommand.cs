@@ -1,0 +1,34 @@
+using System;
+using System.Windows.Input;
+
+namespace RalraTra.Basic.Layer
+{
+	/// <summary>
+	/// A command that runs an action; it can always execute.
+	/// </summary>
+	public class DelegateCommand : ICommand
+	{
+		private readonly Action<CommandInformation> _execute;
+
+		public DelegateCommand(Action<CommandInformation> execute)
+		{
+			_execute = execute;
+		}
+
+		public event EventHandler CanExecuteChanged
+		{
+			add { }
+			remove { }
+		}
+
+		public bool CanExecute(object parameter)
+		{
+			return true;
+		}
+
+		public void Execute(object parameter)
+		{
+			_execute(new CommandInformation { Parameter = parameter });
+		}
+	}
+}
