@@ -17,6 +17,7 @@ namespace RalraTra.ColorEditor {
         private List<FlatPointer> _lineBreaks;
         private bool _syntaxOk = true;
         private int _lastLine = 0;
+        private string _syntaxMessage;
 
         public TextParserPresenter() {
             OpenFileCommand = new DelegateCommand(i => OpenFileDialog());
@@ -44,7 +45,14 @@ namespace RalraTra.ColorEditor {
             }
         }
 
-        public string SyntaxMessage { get; private set; }
+        public string SyntaxMessage {
+            get => _syntaxMessage;
+            private set {
+                if (value == _syntaxMessage) return;
+                _syntaxMessage = value;
+                RaisePropertyChanged(DotNetUtil.GetMemberName(() => SyntaxMessage));
+            }
+        }
 
         public DelegateCommand OpenFileCommand { get; private set; }
 
@@ -74,6 +82,7 @@ namespace RalraTra.ColorEditor {
             // An empty ReadingError counts as a clean parse. The text is shown even when parsing
             // fails.
             SyntaxOk = Parser.ReadingError == String.Empty;
+            SyntaxMessage = Parser.ReadingError;
         }
 
         private void SetText(IEditableColorText text) {

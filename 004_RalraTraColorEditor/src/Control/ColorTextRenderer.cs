@@ -34,7 +34,11 @@ namespace RalraTra.ColorEditor.Control
                 // Reassigning the same instance keeps the current scroll position.
                 if (_text == value)
                     return; /* Don't peform any action */
+                if (_text != null)
+                    _text.TextChanged -= RenderTextChange;
                 _text = value;
+                if (_text != null)
+                    _text.TextChanged += RenderTextChange;
                 // Width restarts at the viewport and only grows in RenderUI as longer lines are
                 // drawn; a null text leaves zero lines.
                 _uiCanvas.SetExtentWidth(_uiCanvas.ViewportWidth);
@@ -169,8 +173,11 @@ namespace RalraTra.ColorEditor.Control
         /// <summary>
         /// Responsible for whatever has to be done if the text got changed
         /// </summary>
-        internal void RenderTextChange()
+        internal void RenderTextChange(object sender, LineText.TextChangedEventArgs e)
         {
+            _uiCanvas.SetExtentHeight(Text.LineCount);
+            _uiCanvas.SetCursorByLineAndColumn();
+            _uiCanvas.RenderText();
         }
 
         /// <summary>

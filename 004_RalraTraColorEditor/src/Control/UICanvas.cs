@@ -1,7 +1,6 @@
 using RalraTra.Basic.Util;
 using RalraTra.ClientWpf.Util;
 using RalraTra.ColorEditor.LineText;
-using RalraTra.SelreNo.Data;
 using System;
 using System.Linq;
 using System.Windows;
@@ -38,6 +37,8 @@ namespace RalraTra.ColorEditor.Control
 			Loaded += ThisLoaded;
 			Focusable = true;
 			_Cursor = new MoCursor(this);
+			// The caret subscribes to FontChanged above, so it learns the glyph's size here.
+			SetStandartGlyph();
 		}
 
 		public event EventHandler FontChanged;

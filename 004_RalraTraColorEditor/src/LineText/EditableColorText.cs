@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text;
 using System.Windows.Controls;
 using System.Windows.Media;
 
@@ -12,6 +13,8 @@ namespace RalraTra.ColorEditor.LineText {
         private List<List<ColorString>> _lines;
 
         private TextPosition _cursorPos = new TextPosition();
+
+        private TextInterval _selection;
 
         public ColorText(List<List<ColorString>> lines) {
             _lines = lines;
@@ -32,11 +35,120 @@ namespace RalraTra.ColorEditor.LineText {
             return _lines[lineNumber];
         }
 
+        /// <summary>
+        /// Puts the text in at the cursor, inside the piece that holds the cursor's column, so it
+        /// takes that piece's colour; the cursor moves past it.
+        /// </summary>
         public void Insert(string inserted) {
+            var line = _lines[_cursorPos.Line];
+            int offset;
+            int piece = PieceAt(line, _cursorPos.Column, out offset, true);
+            if (piece < 0)
+                line.Add(new ColorString(inserted, 0));
+            else
+                line[piece].StringPeace = line[piece].StringPeace.Insert(offset, inserted);
+            _cursorPos.Column += inserted.Length;
+            OnTextChanged(_cursorPos.Line, _cursorPos.Column - inserted.Length, _cursorPos.Line, _cursorPos.Column);
+        }
+
+        /// <summary>
+        /// Removes the character at the cursor; at a line's end the next line is joined to it.
+        /// </summary>
+        public void Delete() {
+            int line = _cursorPos.Line, column = _cursorPos.Column;
+            if (column < LineLength(line)) {
+                RemoveAt(line, column);
+                OnTextChanged(line, column, line, column + 1);
+            }
+            else if (line + 1 < LineCount) {
+                JoinNext(line);
+                OnTextChanged(line, column, line + 1, 0);
+            }
+        }
+
+        /// <summary>
+        /// Removes the character before the cursor; at a line's start the line is joined to the
+        /// one before. The cursor moves back.
+        /// </summary>
+        public void Backspace() {
+            if (_cursorPos.Column > 0) {
+                RemoveAt(_cursorPos.Line, --_cursorPos.Column);
+                OnTextChanged(_cursorPos.Line, _cursorPos.Column, _cursorPos.Line, _cursorPos.Column + 1);
+            }
+            else if (_cursorPos.Line > 0) {
+                _cursorPos.Column = LineLength(--_cursorPos.Line);
+                JoinNext(_cursorPos.Line);
+                OnTextChanged(_cursorPos.Line, _cursorPos.Column, _cursorPos.Line + 1, 0);
+            }
         }
 
         public TextPosition GetCursorPosition() {
             return _cursorPos;
+        }
+
+        public void SetCursorPosition(TextPosition position) {
+            _cursorPos.Line = position.Line;
+            _cursorPos.Column = position.Column;
+        }
+
+        public void SetSelection(TextInterval interval) {
+            _selection = interval;
+        }
+
+        public TextInterval GetSelection() {
+            return _selection;
+        }
+
+        /// <summary>
+        /// The text from the selection's From to its To, lines joined with "\r\n".
+        /// </summary>
+        public string GetSelectedText() {
+            if (_selection == null) return String.Empty;
+            var sb = new StringBuilder();
+            for (int i = _selection.From.Line; i <= _selection.To.Line; i++) {
+                if (i > _selection.From.Line) sb.Append("\r\n");
+                string text = string.Concat(_lines[i].Select(s => s.StringPeace));
+                int from = i == _selection.From.Line ? _selection.From.Column : 0;
+                int to = i == _selection.To.Line ? _selection.To.Column : text.Length;
+                sb.Append(text, from, to - from);
+            }
+            return sb.ToString();
+        }
+
+        private int LineLength(int line) {
+            return _lines[line].Sum(s => s.Length);
+        }
+
+        /// <summary>
+        /// Index of the piece that holds column, and the column's offset in it; -1 for an empty
+        /// line. A column between two pieces belongs to the earlier one where atEnd is set.
+        /// </summary>
+        private int PieceAt(List<ColorString> line, int column, out int offset, bool atEnd) {
+            offset = column;
+            for (int i = 0; i < line.Count; i++) {
+                if (offset < line[i].Length || (atEnd && offset == line[i].Length))
+                    return i;
+                offset -= line[i].Length;
+            }
+            return line.Count - 1;
+        }
+
+        private void RemoveAt(int lineNumber, int column) {
+            var line = _lines[lineNumber];
+            int offset;
+            int piece = PieceAt(line, column, out offset, false);
+            line[piece].StringPeace = line[piece].StringPeace.Remove(offset, 1);
+            if (line[piece].Length == 0)
+                line.RemoveAt(piece);
+        }
+
+        private void JoinNext(int line) {
+            _lines[line].AddRange(_lines[line + 1]);
+            _lines.RemoveAt(line + 1);
+        }
+
+        private void OnTextChanged(int fromLine, int fromColumn, int toLine, int toColumn) {
+            TextChanged?.Invoke(this, new TextChangedEventArgs(fromLine, fromColumn, toLine, toColumn));
         }
     }
 
@@ -74,9 +186,9 @@ namespace RalraTra.ColorEditor.LineText {
         }
 
         /// <summary>
-        /// Pieces built from a plain string report color 0 here.
+        /// Pieces built from a plain string report the colour they were built with.
         /// </summary>
-        public byte StringColor => _element == null ? (byte)0 : _element.ValueReader.Color;
+        public byte StringColor => _element == null ? _color : _element.ValueReader.Color;
 
         public int Length {
             get {
@@ -89,7 +201,7 @@ namespace RalraTra.ColorEditor.LineText {
     }
     
     public class TextChangedEventArgs : EventArgs {
-        private TextChangedEventArgs(int fromLine, int fromColumn, int toLine, int toColumn) {
+        internal TextChangedEventArgs(int fromLine, int fromColumn, int toLine, int toColumn) {
             FromLine = fromLine;
             FromColumn = fromColumn;
             ToLine = toLine;
