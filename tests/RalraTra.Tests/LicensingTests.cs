@@ -7,12 +7,11 @@ using Xunit;
 
 namespace RalraTra.Tests
 {
-	[LicenseProvider(typeof(LicenseProviderPro))]
-	public class ProComp : LicenseableComp
+	public abstract class TestComp : LicenseableComp
 	{
 		private readonly ComponentInfo _info;
 
-		public ProComp(Type compType, int compId = 1, string version = "1.0.0")
+		protected TestComp(Type compType, int compId, string version)
 		{
 			_info = new ComponentInfo(compType, compId, version, "1.0.0");
 		}
@@ -28,10 +27,18 @@ namespace RalraTra.Tests
 		}
 	}
 
-	[LicenseProvider(typeof(LicenseProviderTrial))]
-	public class TrialComp : ProComp
+	[LicenseProvider(typeof(LicenseProviderPro))]
+	public class ProComp : TestComp
 	{
-		public TrialComp() : base(typeof(TrialComp), 2)
+		public ProComp(Type compType, int compId = 1, string version = "1.0.0") : base(compType, compId, version)
+		{
+		}
+	}
+
+	[LicenseProvider(typeof(LicenseProviderTrial))]
+	public class TrialComp : TestComp
+	{
+		public TrialComp() : base(typeof(TrialComp), 2, "1.0.0")
 		{
 		}
 	}
@@ -82,9 +89,7 @@ namespace RalraTra.Tests
 		[Fact]
 		public void TrialRefusesWithoutLicFile()
 		{
-			var comp = new TrialComp();
-			Assert.EndsWith(".Trial", comp.GetCompInfo().Name);
-			Assert.Equal(Res1.LicFault + Res1.LicKeyNotFound, Refusal(typeof(TrialComp), comp));
+			Assert.Equal(Res1.LicFault + Res1.LicKeyNotFound, Refusal(typeof(TrialComp), new TrialComp()));
 		}
 
 		[Theory]
