@@ -149,25 +149,52 @@ namespace RalraTra.ColorEditor.Control
         }
 
         /// <summary>
-        /// Gets called every time an key is typed, is responsible to type the key into the text
+        /// Gets called every time a key is pressed that doesn't move the cursor: Back, Delete and Enter edit the text, every other key is left to text input
         /// </summary>
         /// <param name="e"></param>
         internal void TypeKeyboard(KeyEventArgs e)
         {
-            if (Text == null)
+            if (!CanType(e))
                 return;
+            if (e.Key == Key.Back)
+                Text.Backspace();
+            else if (e.Key == Key.Delete)
+                Text.Delete();
+            else if (e.Key == Key.Return)
+                Text.Insert("\r\n");
+            else
+                return; //Characters arrive through TypeText
+            //Sets it to handled so it won't trigger for further eventhandlers
+            e.Handled = true;
+        }
+
+        /// <summary>
+        /// Gets called for every text input, is responsible to type its characters into the text
+        /// </summary>
+        /// <param name="e"></param>
+        internal void TypeText(TextCompositionEventArgs e)
+        {
+            if (!CanType(e))
+                return;
+            // Text input also brings control characters such as "\b", "\r" or "\u001b"; the keys
+            // behind them are handled in TypeKeyboard or not at all.
+            if (string.IsNullOrEmpty(e.Text) || e.Text.Any(char.IsControl))
+                return;
+            Text.Insert(e.Text);
+            e.Handled = true;
+        }
+
+        private bool CanType(RoutedEventArgs e)
+        {
+            if (Text == null)
+                return false;
             // Skips keys already taken by another handler or arriving while the canvas lacks
             // focus.
             if (e.Handled || !_uiCanvas.IsFocused)
-                return;
+                return false;
             // Shift alone still types; any Alt, Control or Windows modifier leaves the key for
             // shortcuts.
-            if (((ModifierKeys.Alt | ModifierKeys.Control | ModifierKeys.Windows) & Keyboard.Modifiers) != 0)
-                return; //Don't trigger for hotkeys
-            string kank = e.Key.ToString();
-            Text.Insert(kank);
-            //Sets it to handled so it won't trigger for further eventhandlers
-            e.Handled = true;
+            return ((ModifierKeys.Alt | ModifierKeys.Control | ModifierKeys.Windows) & Keyboard.Modifiers) == 0; //Don't trigger for hotkeys
         }
 
         /// <summary>

@@ -129,6 +129,11 @@ namespace RalraTra.ColorEditor.Control
 				TextRender.TypeKeyboard(e);
 		}
 
+		protected override void OnTextInput(TextCompositionEventArgs e)
+		{
+			TextRender.TypeText(e);
+		}
+
 		private void MoveCursor(KeyEventArgs e)
 		{
 			if(Keyboard.Modifiers.HasFlag(ModifierKeys.Alt | ModifierKeys.Control | ModifierKeys.Windows))

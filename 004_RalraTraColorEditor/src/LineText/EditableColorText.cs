@@ -37,9 +37,21 @@ namespace RalraTra.ColorEditor.LineText {
 
         /// <summary>
         /// Puts the text in at the cursor, inside the piece that holds the cursor's column, so it
-        /// takes that piece's colour; the cursor moves past it.
+        /// takes that piece's colour; the cursor moves past it. Each "\r\n" breaks the line there,
+        /// and what stood after the cursor moves to the new line below.
         /// </summary>
         public void Insert(string inserted) {
+            int fromLine = _cursorPos.Line, fromColumn = _cursorPos.Column;
+            string[] parts = inserted.Split(new[] { "\r\n" }, StringSplitOptions.None);
+            for (int i = 0; i < parts.Length; i++) {
+                if (i > 0) BreakLine();
+                InsertInLine(parts[i]);
+            }
+            OnTextChanged(fromLine, fromColumn, _cursorPos.Line, _cursorPos.Column);
+        }
+
+        private void InsertInLine(string inserted) {
+            if (inserted.Length == 0) return;
             var line = _lines[_cursorPos.Line];
             int offset;
             int piece = PieceAt(line, _cursorPos.Column, out offset, true);
@@ -48,7 +60,26 @@ namespace RalraTra.ColorEditor.LineText {
             else
                 line[piece].StringPeace = line[piece].StringPeace.Insert(offset, inserted);
             _cursorPos.Column += inserted.Length;
-            OnTextChanged(_cursorPos.Line, _cursorPos.Column - inserted.Length, _cursorPos.Line, _cursorPos.Column);
+        }
+
+        /// <summary>
+        /// Moves what stands after the cursor to a new line below and puts the cursor at its
+        /// start. A piece cut in two keeps its colour on both sides.
+        /// </summary>
+        private void BreakLine() {
+            var line = _lines[_cursorPos.Line];
+            int column = _cursorPos.Column, piece = 0;
+            while (piece < line.Count && column >= line[piece].Length)
+                column -= line[piece++].Length;
+            if (piece < line.Count && column > 0) {
+                var cut = line[piece];
+                line.Insert(++piece, new ColorString(cut.StringPeace.Substring(column), cut.StringColor));
+                cut.StringPeace = cut.StringPeace.Substring(0, column);
+            }
+            _lines.Insert(_cursorPos.Line + 1, line.GetRange(piece, line.Count - piece));
+            line.RemoveRange(piece, line.Count - piece);
+            _cursorPos.Line++;
+            _cursorPos.Column = 0;
         }
 
         /// <summary>
