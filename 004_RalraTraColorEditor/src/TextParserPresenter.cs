@@ -169,37 +169,42 @@ namespace RalraTra.ColorEditor {
             int innerLine = 0;
             while (innerLine + 1 < _lineBreaks.Count && element.Pointer.FromGtEqPointer(_lineBreaks[innerLine + 1])) innerLine++;
             var line = cText.GetLine(innerLine);
-            // An element running past the next line break is appended whole to its start line, not
-            // split.
-            if (innerLine < _lineBreaks.Count - 1 && ((FlatSubString)element.ValuePointer).To > _lineBreaks[innerLine + 1].index)
+            // An element running past the next line break is placed like any other and then split
+            // at the breaks: its first part stays here, each further part starts the line it stands
+            // on, in the element's colour.
+            bool spansLines = innerLine < _lineBreaks.Count - 1 && ((FlatSubString)element.ValuePointer).To > _lineBreaks[innerLine + 1].index;
+            // insert within a Line
+            int columnLength = line.Sum(s => s.Length);
+            // Column within the line. For example, From 15 on a line starting at 10 gives
+            // column 5.
+            int columnStart = ((FlatSubString)element.ValuePointer).From - _lineBreaks[innerLine].index;
+            var columnPointer = new FlatPointer { index = _lineBreaks[innerLine].index + columnLength };
+            if (columnLength == columnStart)
                 line.Add(new ColorString(element));
+            else if (columnLength < columnStart) {
+                line.Add(new ColorString(text.GetSubString(columnPointer, ((FlatSubString)element.ValuePointer).From - columnPointer.index), 0));
+                line.Add(new ColorString(element));                    
+            }
             else {
-                // insert within a Line
-                int columnLength = line.Sum(s => s.Length);
-                // Column within the line. For example, From 15 on a line starting at 10 gives
-                // column 5.
-                int columnStart = ((FlatSubString)element.ValuePointer).From - _lineBreaks[innerLine].index;
-                var columnPointer = new FlatPointer { index = _lineBreaks[innerLine].index + columnLength };
-                if (columnLength == columnStart)
-                    line.Add(new ColorString(element));
-                else if (columnLength < columnStart) {
-                    line.Add(new ColorString(text.GetSubString(columnPointer, ((FlatSubString)element.ValuePointer).From - columnPointer.index), 0));
-                    line.Add(new ColorString(element));                    
+                int beforePos = 0;
+                int beforeIndex = 0;
+                // Walks to the piece that contains columnStart; with starts in order it is the
+                // line's last piece.
+                while (beforePos < line.Count() && beforeIndex + line[beforePos].Length <= columnStart) {
+                    beforeIndex += line[beforePos++].Length;
                 }
-                else {
-                    int beforePos = 0;
-                    int beforeIndex = 0;
-                    // Walks to the piece that contains columnStart. Any pieces after it on the
-                    // line are not shown after the removal that follows.
-                    while (beforePos < line.Count() && beforeIndex + line[beforePos].Length < columnStart) {
-                        beforeIndex += line[beforePos++].Length;
-                    }
-                    var oldCS = line[beforePos];
-                    line.RemoveAt(beforePos);
-                    if (beforeIndex < columnStart) 
-                        line.Add(new ColorString(oldCS.StringPeace.Substring(0, columnStart - beforeIndex), 0));
-                    line.Add(new ColorString(element));                    
-                }
+                var oldCS = line[beforePos];
+                line.RemoveAt(beforePos);
+                if (beforeIndex < columnStart) 
+                    line.Add(new ColorString(oldCS.StringPeace.Substring(0, columnStart - beforeIndex), 0));
+                line.Add(new ColorString(element));                    
+            }
+            if (spansLines) {
+                var parts = element.Value.Split(new[] { "\r\n" }, StringSplitOptions.None);
+                line[line.Count - 1].StringPeace = parts[0];
+                for (int i = 1; i < parts.Length; i++)
+                    if (parts[i].Length > 0)
+                        cText.GetLine(innerLine + i).Add(new ColorString(parts[i], element.Color));
             }
             // Moving to a later line pads every skipped line, because no further element comes
             // back to them.

@@ -136,7 +136,7 @@ namespace RalraTra.ColorEditor.Control
 
 		private void MoveCursor(KeyEventArgs e)
 		{
-			if(Keyboard.Modifiers.HasFlag(ModifierKeys.Alt | ModifierKeys.Control | ModifierKeys.Windows))
+			if(((ModifierKeys.Alt | ModifierKeys.Control | ModifierKeys.Windows) & Keyboard.Modifiers) != 0)
 				return;
 			if (TextRender.Text == null) return;
 			TextPosition pos = TextRender.Text.GetCursorPosition();
